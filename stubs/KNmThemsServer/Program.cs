@@ -19,8 +19,8 @@ namespace KNmThemsServer
         public static void Main(string[] args)
         {
             int puerto = args.Length > 0 ? int.Parse(args[0]) : 8523;
-            Abrir(puerto);
-            Console.WriteLine("Servidor Kactus de prueba en net.tcp://localhost:" + puerto + "/IKNmThemsWCF (Ctrl+C para terminar)");
+            ServiceHost host = Abrir(puerto);
+            Console.WriteLine("Servidor Kactus de prueba en " + host.Description.Endpoints[0].Address + " (Ctrl+C para terminar)");
             Thread.Sleep(Timeout.Infinite);
         }
     }
