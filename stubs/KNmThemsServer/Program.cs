@@ -11,7 +11,7 @@ namespace KNmThemsServer
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(KNmThemsService));
-            host.AddServiceEndpoint(typeof(IKNmThemsWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/IKNmThemsWCF");
+            host.AddServiceEndpoint(typeof(IKNmThemsWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/IKNmThemsWCF");
             host.Open();
             return host;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KNmThemsBD;
@@ -121,6 +122,23 @@ namespace KNmThemsBD.Tests
             host.Abort();
             host = Program.Abrir(Puerto);
             Assert.Equal(paquete, Leer("dspReconectar"));
+        }
+
+        [Fact]
+        public void TimedOutUpdatesAreNotSentAgain()
+        {
+            Ingresar();
+            IContextChannel canal = (IContextChannel)typeof(KNmThems).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kactus);
+            canal.OperationTimeout = TimeSpan.FromSeconds(1);
+            byte[] paquete = { 5 };
+            object ownerData = null;
+            int errores;
+            // El servidor aplica el paquete cuando el cliente ya dejo de esperar
+            lock (typeof(KNmThemsService).GetField("datos", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+            {
+                Assert.Throws<COMException>(() => kactus.AS_ApplyUpdates("dspTiempo", paquete, -1, out errores, ref ownerData));
+            }
+            Assert.Equal(paquete, Leer("dspTiempo"));
         }
 
         [Fact]

@@ -64,15 +64,10 @@ namespace KNmThemsBD
             }
 
             // Exceptions de Tiempo de espera
-            catch (System.TimeoutException)
+            catch (System.TimeoutException p)
             {
                 InicializaServer();
-                object ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
-
-                if (ret == null)
-                    return DBNull.Value;
-                else
-                    return ret;
+                throw new COMException(p.GetType().FullName + Message);
             }
 
             catch (Exception e)
@@ -578,16 +573,10 @@ namespace KNmThemsBD
             }
 
             // Exceptions de Tiempo de espera
-            catch (System.TimeoutException)
+            catch (System.TimeoutException p)
             {
                 InicializaServer();
-                object[] p_data3 = (object[])pDataIN;
-                object[] p_data_response3;
-                int ret3 = com.EjecutarSQL(p_data3, out p_data_response3, out pStError);
-                pDataOUT = p_data_response3;
-                return ret3;
-
-
+                throw new COMException(p.GetType().FullName + "  " + Message);
             }
 
             catch (Exception e)

@@ -9,7 +9,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string host, string port)
         {
-            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
             EndpointAddress address = new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
