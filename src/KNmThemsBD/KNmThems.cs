@@ -485,8 +485,7 @@ namespace KNmThemsBD
             try
             {
                 object[] p_data = (object[])pDataIN;
-                int ret = com.GenerarRMT(p_data);
-                return ret;
+                return com.GenerarRMT(p_data);
             }
             catch (FaultException p)
             {
@@ -565,11 +564,10 @@ namespace KNmThemsBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] p_data2 = (object[])pDataIN;
-                object[] p_data_response2;
-                int ret2 = com.EjecutarSQL(p_data2, out p_data_response2, out pStError);
-                pDataOUT = p_data_response2;
-                    return ret2;
+                p_data = (object[])pDataIN;
+                ret = com.EjecutarSQL(p_data, out p_data_response, out pStError);
+                pDataOUT = p_data_response;
+                return ret;
             }
 
             // Exceptions de Tiempo de espera
